@@ -24,7 +24,12 @@ namespace MelriZa
             E_WAIT_TIMEOUT,
             E_CMD_EXECUTE_ERROR,
             E_CMD_SIZE_ERROR,
-            E_CMD_FW_SIZE_ERROR
+            E_CMD_FW_SIZE_ERROR,
+            FAIL_UNDEFINE,
+            FAIL_ERROR_NO_READ,
+            FAIL_TIMEOUT,
+            MCU_UPGRADE_ERROR,
+            MCU_NEED_POWER_OFF
         };
         #endregion
 

@@ -568,9 +568,9 @@ namespace WeldeLor
                         Common.updateInfo.headset_PID == "101C" || Common.updateInfo.headset_PID == "0579" || Common.updateInfo.headset_PID == "0A51" ||
                         Common.updateInfo.headset_PID == "101F")
                     {
-                        // BOTH sends commands to both sides of a dual-system headset. Other
+                        // DUAL sends commands to both sides of a dual-system headset. Other
                         // headsets only address the local side.
-                        SetTargetDeviceEx(headset_conn_handle, (byte)AirohaCmdRecipient.BOTH);
+                        SetTargetDeviceEx(headset_conn_handle, (byte)AirohaCmdRecipient.DUAL);
                     }
                     else
                     {
@@ -1936,7 +1936,7 @@ namespace WeldeLor
                     Common.updateInfo.headset_PID == "101C" || Common.updateInfo.headset_PID == "0579" || Common.updateInfo.headset_PID == "0A51" ||
                     Common.updateInfo.headset_PID == "101F")
                 {
-                    SetTargetDeviceEx(headset_conn_handle, (byte)AirohaCmdRecipient.BOTH);
+                    SetTargetDeviceEx(headset_conn_handle, (byte)AirohaCmdRecipient.DUAL);
                     SetDfuAgentFilepathEx(headset_conn_handle, Common.updateInfo.headset_fw_file_path);
                     SetDfuPartnerFilepathEx(headset_conn_handle, Common.updateInfo.hs_slv_fw_file_path);
                     gLog.Info("Start Headset FW Update-->SetBatteryLevelEx(headset_conn_handle, 20)-->SetTargetDeviceEx(headset_conn_handle, (byte)AirohaCmdRecipient.DUAL)-->SetDfuAgentFilepathEx(headset_conn_handle, headset_fw_file_path)-->AirohaDFUInterface.SetDfuPartnerFilepathEx(headset_conn_handle, Common.updateInfo.hs_slv_fw_file_path).");
