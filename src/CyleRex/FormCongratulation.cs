@@ -129,7 +129,7 @@ namespace CyleRex
             // that matches the firmware type is removed, .ptc for the headset and .sfs otherwise.
             // The STM32 images are removed whenever they exist.
             string text = "";
-            if (Common.updateInfo.FWType == FWCLASSTYPE.HEADSET)
+            if (Common.updateInfo.FWType == FWFileType.PTC)
             {
                 text = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "CXFW.ptc";
             }

@@ -6,6 +6,7 @@ using System.Resources;
 using System.Text;
 using System.IO;
 using System.Threading;
+using CustomerFirmwareUpdater;
 
 namespace CyleRex
 {
@@ -192,7 +193,7 @@ namespace CyleRex
                     if ((curstate != eState.STATE_DEVRESET) || ((Common.updateInfo.PID != "0521") && (Common.updateInfo.PID != "0526") && (Common.updateInfo.PID != "0527") && (Common.updateInfo.PID != "0529")))
                         labelpluginDevice.ForeColor = Common.greendarktheme;
 
-                    if (curstate == eState.STATE_IDLE)
+                    if (curstate == eState.STATE_NULL)
                     {
                         labelCurFWver.Visible = false;
                         labeltargetver.Visible = false;
@@ -212,7 +213,7 @@ namespace CyleRex
                     labelpluginDevice.ForeColor = Common.lightgray;
 
                     labelPromptMessage.ForeColor = Common.greendarktheme;
-                    if ((curstate == eState.STATE_IDLE) || (curstate == eState.STATE_DEVRESET))
+                    if ((curstate == eState.STATE_NULL) || (curstate == eState.STATE_DEVRESET))
                     {
                         System.Threading.Thread.Sleep(2000);
                         labelCurFWver.ForeColor = Common.lightgray;
@@ -233,7 +234,7 @@ namespace CyleRex
                 {
                     Common.romdevconnected = false;
                     labelpluginDevice.ForeColor = Common.greendarktheme;
-                    if (curstate == eState.STATE_IDLE)
+                    if (curstate == eState.STATE_NULL)
                     {
                         labelCurFWver.Visible = false;
                         labeltargetver.Visible = false;
@@ -549,7 +550,7 @@ namespace CyleRex
                     // states before STM32ENDUPDATE forming the pre-completion group.
                     if ((curstate < eState.STATE_STM32ENDUPDATE) || (curstate == eState.STATE_FAILED))
                     {
-                        if (curstate == eState.STATE_IDLE)
+                        if (curstate == eState.STATE_NULL)
                         {
                             labelCurFWver.Visible = true;
                             labeltargetver.Visible = true;
@@ -729,7 +730,7 @@ namespace CyleRex
                 filename = "CXFW.sfs";
             }
             string fname = "";
-            if (Common.updateInfo.FWType == FIRMWARE_TYPE.FIRMWARE_TYPE_PTC)
+            if (Common.updateInfo.FWType == FWFileType.PTC)
             {
                 fname = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "CXFW.ptc";
             }
@@ -739,7 +740,7 @@ namespace CyleRex
             }
             if (!System.IO.File.Exists(fname))
             {
-                if (Common.updateInfo.FWType == FIRMWARE_TYPE.FIRMWARE_TYPE_PTC)
+                if (Common.updateInfo.FWType == FWFileType.PTC)
                 {
                     System.IO.FileStream fs = new System.IO.FileStream(AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "CXFW.ptc", FileMode.Create);
                     System.IO.StreamWriter wfile = new System.IO.StreamWriter(fs);

@@ -1,0 +1,57 @@
+using System;
+using System.Drawing;
+
+namespace CyleRex
+{
+    /// <summary>
+    /// What FormUpdateFW and FormCongratulation share: the package and its UpdateInfo, the next
+    /// page, the device state, the STM32 transfer's check value and the theme.
+    /// </summary>
+    public static class Common
+    {
+        public static UpdateInfo updateInfo;
+        public static PageIndex NextPage;
+        public static string resfile = AppDomain.CurrentDomain.BaseDirectory + "FWPackage.resources";
+
+        // Header suffixes, set by UpdateInfo from the package.
+        public static bool fordummy;
+        public static bool retailfw;
+
+        public static bool deviceconnected;
+        public static bool romdevconnected;
+        // -1 means "hardware id not read"; nothing has been read before the first check.
+        public static int devhwid = 0;
+        public static int devedition = 0;
+        public static bool CXFWNeedUpdate = true;
+        public static bool STM32FWNeedUpdate;
+
+        // Bytes 4..35 of the 37-byte 0x86 report.
+        public const int PACKLEN = 32;
+        public static ushort FWCRC;
+
+        public static Color greendarktheme = Color.FromArgb(68, 214, 44);
+        public static Color lightgray = Color.FromArgb(204, 204, 204);
+        public static Color btnfontcolor = Color.White;
+        public static int logowidth = 150;
+        public static int hspacebtnbottom = 25;
+        public static int wspacebutton = 23;
+
+        /// <summary>
+        /// Adds the chunk to FWCRC, a 16-bit sum of every byte sent, wrapping at 0xFFFF.
+        /// </summary>
+        public static void CalculateCheckSum(byte[] data)
+        {
+            foreach (byte b in data)
+            {
+                FWCRC = (ushort)(FWCRC + b);
+            }
+        }
+
+        public class VidPid : CustomerFirmwareUpdater.VidPid
+        {
+            public VidPid(string vid, string pid, bool connected) : base(vid, pid, connected)
+            {
+            }
+        }
+    }
+}
