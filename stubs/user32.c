@@ -9,10 +9,12 @@
 #include <X11/Xlib.h>
 #include <dirent.h>
 #include <pthread.h>
+#include <sys/mman.h>
 #include "stub_state.h"
 
 #define MAX_WINDOWS 16
 #define MAX_DEVICES 64
+#define MAX_BROADCASTS 1024
 
 typedef struct {
     uint32_t dbcc_size;
@@ -26,10 +28,15 @@ static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
 static unsigned long windows[MAX_WINDOWS];
 static int watching;
 
+/* X carries 32 bits of each client-message value, so the broadcasts live below 2 GiB. The form
+ * reads one after post returns; a slot is reused only 1024 notifications later. */
+static DEV_BROADCAST_DEVICEINTERFACE_W *broadcasts;
+static unsigned next_broadcast;
+
 static void post(Display *d, unsigned long hwnd, long change, unsigned vid, unsigned pid)
 {
-    /* Stays valid for the program's life: the form reads it after this call returns. */
-    DEV_BROADCAST_DEVICEINTERFACE_W *b = calloc(1, sizeof *b);
+    DEV_BROADCAST_DEVICEINTERFACE_W *b = &broadcasts[next_broadcast++ % MAX_BROADCASTS];
+    memset(b, 0, sizeof *b);
     char name[128];
     snprintf(name, sizeof name, "\\\\?\\HID#VID_%04X&PID_%04X#7&1&0000#{4d1e55b2-f16f-11cf-88cb-001111000030}", vid, pid);
     for (int i = 0; name[i]; i++)
@@ -54,6 +61,9 @@ static void *watch(void *arg)
 {
     (void)arg;
     Display *d = XOpenDisplay(NULL);
+    broadcasts = mmap(NULL, MAX_BROADCASTS * sizeof *broadcasts, PROT_READ | PROT_WRITE, MAP_PRIVATE | MAP_ANONYMOUS | MAP_32BIT, -1, 0);
+    if (broadcasts == MAP_FAILED)
+        return NULL;
     char names[MAX_DEVICES][32];
     int states[MAX_DEVICES], count = 0;
     for (;;) {

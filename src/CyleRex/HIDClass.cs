@@ -20,7 +20,8 @@ namespace CyleRex
         [DllImport("hid.dll", SetLastError = true)]
         public static extern bool HidD_GetInputReport(IntPtr HidDeviceObject, byte[] lpReportBuffer, int ReportBufferLength);
 
-        [DllImport("kernel32.dll", SetLastError = true)]
+        // "kernel32" without ".dll": Mono maps kernel32.dll itself, so only this name reaches the stand-in.
+        [DllImport("kernel32", SetLastError = true)]
         public static extern bool CloseHandle(IntPtr hObject);
 
         public static IntPtr OpenDevice(string VID, string PID, int OutputRptLen, int InputRptLen)
