@@ -12,7 +12,7 @@
 #include <sys/mman.h>
 #include "stub_state.h"
 
-#define MAX_WINDOWS 16
+#define MAX_WINDOWS 256
 #define MAX_DEVICES 64
 #define MAX_BROADCASTS 1024
 
