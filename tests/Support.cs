@@ -154,7 +154,7 @@ namespace Tests
                     if (form.GetType().Name == "MessageBoxForm")
                     {
                         timer.Stop();
-                        Shown = string.Join("|", form.Controls.Cast<Control>().Select(c => c.Text)) + "|" + Ui.Field<string>(form, "msgbox_text");
+                        Shown = Ui.Field<string>(form, "msgbox_text");
                         form.DialogResult = result;
                     }
                 }

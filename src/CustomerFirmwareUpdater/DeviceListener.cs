@@ -49,6 +49,7 @@ namespace CustomerFirmwareUpdater
     /// </summary>
     public class DeviceListener
     {
+        public const int WM_DESTROY = 0x0002;
         public const int WM_DEVICECHANGE = 0x0219;
         public const int DBT_DEVICEARRIVAL = 0x8000;
         public const int DBT_DEVICEREMOVECOMPLETE = 0x8004;
@@ -97,6 +98,11 @@ namespace CustomerFirmwareUpdater
 
         public void Process(ref Message m)
         {
+            if (m.Msg == WM_DESTROY && notificationHandle != IntPtr.Zero)
+            {
+                UnregisterDeviceNotification(notificationHandle);
+                notificationHandle = IntPtr.Zero;
+            }
             int change = (int)m.WParam;
             if (m.Msg != WM_DEVICECHANGE || (change != DBT_DEVICEARRIVAL && change != DBT_DEVICEREMOVECOMPLETE)
                 || m.LParam == IntPtr.Zero || Marshal.ReadInt32(m.LParam, 4) != DBT_DEVTYP_DEVICEINTERFACE)
