@@ -91,7 +91,7 @@ namespace Tests
             if (program != null)
             {
                 Detach();
-                Current.Dispose();
+                Current.Close();
                 foreach (Form form in Ui.Field<List<Form>>(program, "deviceForms"))
                 {
                     form.Dispose();
@@ -240,6 +240,10 @@ namespace Tests
             devices.Plug(PlainDongle, true);
             Ui.WaitFor(() => Ui.Text(page, "label_cur_ver").Contains("1.2.0"), 20, "the dongle's version");
             Assert.Equal(WeldeLor.Localization.ResourceStr.dongleupdaterequire, Ui.Text(page, "labelPromptMessage"));
+
+            devices.Plug(PlainDongle, false);
+            Ui.WaitFor(() => Ui.Text(page, "label_cur_ver") == "", 20, "the page to go back");
+            Assert.Equal(WeldeLor.Localization.ResourceStr.connectdongle, Ui.Text(page, "labelStep1"));
         }
     }
 }
