@@ -11,7 +11,7 @@ namespace Tests
     {
         private class PaintedBar : CustomProgressBar.CustomProgressBar
         {
-            public Bitmap Paint()
+            public Bitmap PaintToBitmap()
             {
                 Bitmap bitmap = new Bitmap(Width, Height);
                 using (Graphics g = Graphics.FromImage(bitmap))
@@ -28,7 +28,7 @@ namespace Tests
         {
             PaintedBar bar = new PaintedBar { Size = new Size(200, 10), PercentageVisible = false, ProgressBarColor = Color.FromArgb(68, 214, 44), Minimum = 0, Maximum = 100 };
             bar.Value = 40;
-            using (Bitmap bitmap = bar.Paint())
+            using (Bitmap bitmap = bar.PaintToBitmap())
             {
                 Assert.Equal(Color.FromArgb(68, 214, 44).ToArgb(), bitmap.GetPixel(78, 5).ToArgb());
                 Assert.Equal(Color.Black.ToArgb(), bitmap.GetPixel(82, 5).ToArgb());

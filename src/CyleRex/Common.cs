@@ -1,13 +1,12 @@
 using System;
-using System.Drawing;
 
 namespace CyleRex
 {
     /// <summary>
     /// What FormUpdateFW and FormCongratulation share: the package and its UpdateInfo, the next
-    /// page, the device state, the STM32 transfer's check value and the theme.
+    /// page, the device state, the STM32 transfer's check value, beside the theme both programs use.
     /// </summary>
-    public static class Common
+    public class Common : CustomerFirmwareUpdater.UpdaterTheme
     {
         public static UpdateInfo updateInfo;
         public static PageIndex NextPage;
@@ -28,13 +27,6 @@ namespace CyleRex
         // Bytes 4..35 of the 37-byte 0x86 report.
         public const int PACKLEN = 32;
         public static ushort FWCRC;
-
-        public static Color greendarktheme = Color.FromArgb(68, 214, 44);
-        public static Color lightgray = Color.FromArgb(204, 204, 204);
-        public static Color btnfontcolor = Color.White;
-        public static int logowidth = 150;
-        public static int hspacebtnbottom = 25;
-        public static int wspacebutton = 23;
 
         /// <summary>
         /// Adds the chunk to FWCRC, a 16-bit sum of every byte sent, wrapping at 0xFFFF.

@@ -1,13 +1,12 @@
 using System;
-using System.Drawing;
 
 namespace MelriZa
 {
     /// <summary>
-    /// What the pages share: the package and its UpdateInfo, the next page, the build flags, the
-    /// theme colours and the layout numbers.
+    /// What the pages share: the package and its UpdateInfo, the next page and the build flags,
+    /// beside the theme both programs use.
     /// </summary>
-    public static class Common
+    public class Common : CustomerFirmwareUpdater.UpdaterTheme
     {
         public static UpdateInfo updateInfo;
         public static PageIndex NextPage;
@@ -21,14 +20,6 @@ namespace MelriZa
         public static bool fordebug = false;
 #endif
         public static bool englishver = false;
-
-        public static Color greendarktheme = Color.FromArgb(68, 214, 44);
-        public static Color lightgray = Color.FromArgb(204, 204, 204);
-        public static Color btnfontcolor = Color.White;
-
-        public static int logowidth = 150;
-        public static int hspacebtnbottom = 25;
-        public static int wspacebutton = 23;
 
         /// <summary>
         /// Called after the companion program is started from the success page; these files give
