@@ -12,6 +12,7 @@ export MONO_IOMAP=all LD_LIBRARY_PATH="$top/stubs/lib${LD_LIBRARY_PATH:+:$LD_LIB
 # this folder with its trailing slash, as the programs' paths expect.
 cp "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/* .
 status=0
-mono xunit.console.exe Tests.dll -noappdomain -parallel none "$@" | tee test-output.txt || status=$?
+mono xunit.console.exe Tests.dll -noappdomain -parallel none "$@" > test-output.txt 2>&1 || status=$?
+cat test-output.txt
 awk '/Tests  Total:/ { gsub(",", ""); print $3 - $5 - $7 - $9 " passed, " $5 + $7 " failed" }' test-output.txt
 exit $status
