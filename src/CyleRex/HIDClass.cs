@@ -5,14 +5,11 @@ namespace CyleRex
 {
     /// <summary>
     /// The Windows HID calls the STM32 boot protocol uses; the handle comes from HeadsetDll's
-    /// OpenDevice.
+    /// OpenDevice through DeviceInterface.
     /// </summary>
     public static class HIDClass
     {
         private const int HidP_Output = 1;
-
-        [DllImport("HeadsetDll.dll", EntryPoint = "OpenDevice", CallingConvention = CallingConvention.Cdecl)]
-        private static extern IntPtr OpenHidDevice(UInt32 VID, UInt32 PID, Int32 reporttype, Int32 featurelen, Int32 inputlen, Int32 outputlen);
 
         [DllImport("hid.dll", SetLastError = true)]
         public static extern bool HidD_SetOutputReport(IntPtr HidDeviceObject, byte[] lpReportBuffer, int ReportBufferLength);
@@ -26,7 +23,7 @@ namespace CyleRex
 
         public static IntPtr OpenDevice(string VID, string PID, int OutputRptLen, int InputRptLen)
         {
-            return OpenHidDevice(Convert.ToUInt32(VID, 16), Convert.ToUInt32(PID, 16), HidP_Output, 0, InputRptLen, OutputRptLen);
+            return new DeviceInterface().OpenDev(Convert.ToUInt32(VID, 16), Convert.ToUInt32(PID, 16), HidP_Output, 0, InputRptLen, OutputRptLen);
         }
     }
 }
