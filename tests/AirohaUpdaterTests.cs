@@ -163,6 +163,7 @@ namespace Tests
             Form page = OpenUpdater();
             Ui.WaitFor(() => Ui.Text(page, "label_cur_ver").Contains("1.2.0-1.0.2"), 20, "the control hub's versions");
             Assert.Contains("1.2.3-1.0.5", Ui.Text(page, "label_target_ver"));
+            Assert.Equal(WeldeLor.Localization.ResourceStr.anupdaterequired, Ui.Text(page, "labelPromptMessage"));
 
             Ui.Click(page, "buttonNext");
             Ui.WaitFor(() => Common.updateInfo.updating_stage == 1, 90, "the control hub update");

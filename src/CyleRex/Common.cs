@@ -18,7 +18,8 @@ namespace CyleRex
 
         public static bool deviceconnected;
         public static bool romdevconnected;
-        // -1 means "hardware id not read"; nothing has been read before the first check.
+        // The audio chip's hardware id: 0 until it is read (as for the old chipset), 128 for the
+        // new chipset, -1 once three reads in one check have failed.
         public static int devhwid = 0;
         public static int devedition = 0;
         public static bool CXFWNeedUpdate = true;
