@@ -202,30 +202,33 @@ namespace Tests
         [Fact]
         public void UnpluggingTheDongleDuringTheTransferOffersRetry()
         {
-            UsePackage("0565", "056E");
-            Device(PlainDongle, true, "1.2.0", "0.0.0");
+            UsePackage("0568", "0567");
+            Device(Dongle, true, "1.2.0", "1.0.2");
             Form page = OpenUpdater();
-            Ui.WaitFor(() => Ui.Text(page, "label_cur_ver").Contains("1.2.0"), 20, "the dongle's version");
+            Ui.WaitFor(() => Ui.Text(page, "label_cur_ver").Contains("1.2.0-1.0.2"), 20, "the control hub's versions");
+            CustomProgressBar.CustomProgressBar bar = Ui.Field<CustomProgressBar.CustomProgressBar>(page, "progressBarupdate");
 
+            // The MCU flash fills the bar to 50%; the Airoha transfer takes it on from there.
             MessageBoxAnswer retry = Ui.Answer(DialogResult.Retry);
             Ui.Click(page, "buttonNext");
-            Ui.WaitFor(() => Ui.Field<CustomProgressBar.CustomProgressBar>(page, "progressBarupdate").Value > 0, 20, "the transfer");
-            devices.Plug(PlainDongle, false);
+            Ui.WaitFor(() => bar.Value > 50 && bar.Value < 100, 40, "the transfer");
+            devices.Plug(Dongle, false);
             Ui.WaitFor(() => retry.Shown != null, 20, "the retry dialog");
             Assert.Equal(WeldeLor.Localization.ResourceStr.updatefail, retry.Shown);
-            Ui.WaitFor(() => Ui.Text(page, "label_cur_ver") == "", 20, "the dongle step to start over");
+            Ui.WaitFor(() => Ui.Text(page, "label_cur_ver") == "", 20, "the control hub step to start over");
 
-            devices.Plug(PlainDongle, true);
-            Ui.WaitFor(() => Ui.Text(page, "label_cur_ver").Contains("1.2.0"), 20, "the dongle's version again");
+            devices.Plug(Dongle, true);
+            Ui.WaitFor(() => Ui.Text(page, "label_cur_ver").Contains("1.2.0-1.0.5"), 20, "the control hub's versions again");
+            Assert.True(Ui.Field<Button>(page, "buttonNext").Enabled);
 
             Detach();
             MessageBoxAnswer cancel = Ui.Answer(DialogResult.Cancel);
             Ui.Click(page, "buttonNext");
-            Ui.WaitFor(() => Ui.Field<CustomProgressBar.CustomProgressBar>(page, "progressBarupdate").Value > 0, 20, "the transfer");
-            devices.Plug(PlainDongle, false);
+            Ui.WaitFor(() => bar.Value > 50 && bar.Value < 100, 40, "the transfer");
+            devices.Plug(Dongle, false);
             Ui.WaitFor(() => cancel.Shown != null && !page.Visible, 20, "the page to close");
             Assert.Equal(PageIndex.Close, Common.NextPage);
-            Assert.Equal("1.2.0", devices.Get(PlainDongle, "version"));
+            Assert.Equal("1.2.0", devices.Get(Dongle, "version"));
         }
 
         [Fact]

@@ -1822,6 +1822,7 @@ namespace WeldeLor
                     }
                     isBeingTransfer = false;
                     isUpdatingStep = false;
+                    is_reopen_sdk = false;
                     FWupdated = false;
                     isDgConn = false;
                     isHsConn = false;
