@@ -1,9 +1,12 @@
 /* Stand-in for AirohaHidCoreDll.dll, the SDK that updates the dongle, control hub and headset
  * (the exports Form_Update reaches). Devices and versions come from $STUB_STATE_DIR (see
  * stub_state.h). Results reach the program through the INIT_PARAM's result_cb from the SDK's own
- * threads, as the real SDK's do; a device unplugged during a transfer makes it report
+ * threads, as the real SDK's do. A session reports CONNECT once it has connected to its device;
+ * a version query answers BATTERY_LEVEL_LOW instead while the device's battery is below the level
+ * SetBatteryLevelEx gave (20 until then); a device unplugged during a transfer makes it report
  * STATUS_DISCONNECT. ApplyNewFirmwareEx restarts the device with the version at the start of the
- * received agent image. */
+ * received agent image and reports CONNECT when the device is back, if the session is still
+ * open. */
 #include <pthread.h>
 #include "stub_state.h"
 
@@ -27,7 +30,7 @@ typedef struct {
 } INIT_PARAM;
 #pragma pack(pop)
 
-enum { CHIP_SETTING = 9001, PROGRESS = 10000, QUERY_SINGLE_FOTA_INFO = 10003, QUERY_DUAL_FOTA_INFO = 10004, CONNECT = 10008, DFU_FAIL = 10013 };
+enum { PROGRESS = 10000, QUERY_SINGLE_FOTA_INFO = 10003, QUERY_DUAL_FOTA_INFO = 10004, CONNECT = 10008, DFU_FAIL = 10013 };
 enum { STATUS_SUCCESS = 0, STATUS_FAIL = 4, STATUS_CONNECT = 7, STATUS_DISCONNECT = 8, STATUS_NOTIFY = 9 };
 enum { TARGET_DUAL = 4 };
 
@@ -36,6 +39,7 @@ typedef struct {
     int used;
     INIT_PARAM param;
     int target;
+    int battery_level;
     char agent[1024];
     char partner[1024];
     char received_version[64];
@@ -95,21 +99,31 @@ static void start_job(int handle, void (*work)(int, int))
     pthread_detach(t);
 }
 
+static int session_open(int handle, int gen)
+{
+    pthread_mutex_lock(&lock);
+    int result = gen == generation && sessions[handle - 1].used;
+    pthread_mutex_unlock(&lock);
+    return result;
+}
+
 static int valid(int handle)
 {
     return handle >= 1 && handle <= MAX_SESSIONS && sessions[handle - 1].used;
 }
 
-static void chip_setting(int handle, int gen)
+static void connected(int handle, int gen)
 {
-    report(handle, gen, CHIP_SETTING, STATUS_SUCCESS, "CHIP_SETTING");
+    report(handle, gen, CONNECT, STATUS_CONNECT, "CONNECTED");
 }
 
 static void dfu_info(int handle, int gen)
 {
     Session *s = &sessions[handle - 1];
-    char version[64], text[128];
+    char version[64], text[128], battery[16];
     state_read(s->param.vid, s->param.pid, "version", version, sizeof version);
+    if (state_read(s->param.vid, s->param.pid, "battery", battery, sizeof battery) && atoi(battery) < s->battery_level)
+        snprintf(version, sizeof version, "BATTERY_LEVEL_LOW");
     if (s->target == TARGET_DUAL) {
         snprintf(text, sizeof text, "Agent %s", version);
         report(handle, gen, QUERY_DUAL_FOTA_INFO, STATUS_SUCCESS, text);
@@ -150,8 +164,13 @@ static void apply(int handle, int gen)
     unsigned vid = s->param.vid, pid = s->param.pid;
     state_write(vid, pid, "version", s->received_version);
     restart_device(vid, pid, 100);
+    while (!plugged(vid, pid)) {
+        if (!session_open(handle, gen))
+            return;
+        usleep(100 * 1000);
+    }
     usleep(300 * 1000);
-    report(handle, gen, CONNECT, STATUS_CONNECT, "CONNECTED");
+    connected(handle, gen);
 }
 
 int InitializeAirohaSDKEx(INIT_PARAM param)
@@ -168,11 +187,12 @@ int InitializeAirohaSDKEx(INIT_PARAM param)
         sessions[handle - 1].used = 1;
         sessions[handle - 1].param = param;
         sessions[handle - 1].target = param.target_dev_type;
+        sessions[handle - 1].battery_level = 20;
     }
     pthread_mutex_unlock(&lock);
     if (!handle)
         return -1;
-    start_job(handle, chip_setting);
+    start_job(handle, connected);
     return 0;
 }
 
@@ -212,8 +232,8 @@ void SetTargetDeviceEx(int handle, uint8_t target)
 
 void SetBatteryLevelEx(int handle, int level)
 {
-    (void)handle;
-    (void)level;
+    if (valid(handle))
+        sessions[handle - 1].battery_level = level;
 }
 
 void SetDfuAgentFilepathEx(int handle, const char *path)

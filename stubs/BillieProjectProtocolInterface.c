@@ -2,11 +2,12 @@
  * the control hub's base-station MCU (McuUpgrade* calls) and the headset's haptic MCU
  * (MCUOTA calls). The MCU's version is mcu_version in the device's folder of $STUB_STATE_DIR
  * (see stub_state.h); an update receives the image, checks it, takes the new version from the
- * image's start and restarts the device. Return codes are ProtocolInterface.ERROR_CODE's. */
+ * image's start and restarts the device. SetMCUOTAMode writes ota_mode 1, which GetMCUOTAMode
+ * reports until the MCU restarts with a new image. Return codes are ProtocolInterface.ERROR_CODE's. */
 #include <pthread.h>
 #include "stub_state.h"
 
-enum { E_SUCCESSFUL = 0, E_VERIFY_FAILED = 1, E_WAIT_TIMEOUT = 2, E_CMD_EXECUTE_ERROR = 3, FAIL_TIMEOUT = 8 };
+enum { E_SUCCESSFUL = 0, E_VERIFY_FAILED = 1, E_WAIT_TIMEOUT = 2, E_CMD_EXECUTE_ERROR = 3, E_CMD_FW_SIZE_ERROR = 5, FAIL_TIMEOUT = 8 };
 
 typedef void (*progress_cb_t)(int progress);
 static progress_cb_t progress_cb;
@@ -54,7 +55,7 @@ int GetMCUImageVersion(void *h, uint8_t *version)
 {
     int part[3];
     if (!present(h))
-        return FAIL_TIMEOUT;
+        return E_CMD_FW_SIZE_ERROR;
     read_mcu_version(h, part);
     for (int i = 0; i < 3; i++)
         version[i] = (uint8_t)part[i];
@@ -74,6 +75,7 @@ static void take_image(void *h)
     pthread_t t;
     image_version(received, received_len, version, sizeof version);
     state_write(HANDLE_VID(h), HANDLE_PID(h), "mcu_version", version);
+    state_write(HANDLE_VID(h), HANDLE_PID(h), "ota_mode", "0");
     pthread_create(&t, NULL, restart, h);
     pthread_detach(t);
 }
@@ -122,13 +124,19 @@ int McuUpgradeExecute(void *h)
 
 int GetMCUOTAMode(void *h, uint8_t *mode)
 {
-    *mode = 0;
-    return present(h) ? E_SUCCESSFUL : FAIL_TIMEOUT;
+    char text[16];
+    if (!present(h))
+        return FAIL_TIMEOUT;
+    *mode = state_read(HANDLE_VID(h), HANDLE_PID(h), "ota_mode", text, sizeof text) && text[0] == '1';
+    return E_SUCCESSFUL;
 }
 
 int SetMCUOTAMode(void *h)
 {
-    return present(h) ? E_SUCCESSFUL : FAIL_TIMEOUT;
+    if (!present(h))
+        return FAIL_TIMEOUT;
+    state_write(HANDLE_VID(h), HANDLE_PID(h), "ota_mode", "1");
+    return E_SUCCESSFUL;
 }
 
 int StartMCUOTAProcess(void *h)

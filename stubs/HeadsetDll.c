@@ -57,7 +57,7 @@ static void *restart(void *arg)
     if (state_read(vid, pid, "app", app, sizeof app) && sscanf(app, "%4X_%4X", &app_vid, &app_pid) == 2) {
         usleep(500 * 1000);
         state_write(vid, pid, "plugged", "0");
-        usleep(700 * 1000);
+        usleep(restart_time(vid, pid) * 1000);
         state_write(app_vid, app_pid, "plugged", "1");
     } else {
         restart_device(vid, pid, 500);

@@ -7,9 +7,12 @@
  *   mcu_version  the MCU beside it (base station, haptic or STM32), text such as 1.0.5
  *   hwid         the audio chip's hardware id (0 = old chipset, 128 = new; missing = 128)
  *   app          for a boot-loader device, the folder of the device it restarts as
+ *   restart_ms   how long the device stays away while it restarts (missing = 700)
+ *   battery      the battery level in percent (missing = full)
+ *   ota_mode     1 while the haptic MCU is in its OTA mode (missing = 0)
  * A firmware image's version is the text at its very start, up to the first NUL, CR or LF.
- * A device "restarts" by writing plugged 0 and then 1, which the user32 stand-in turns into
- * removal and arrival notifications. */
+ * A device "restarts" by writing plugged 0 and then, restart_ms later, 1, which the user32
+ * stand-in turns into removal and arrival notifications. */
 #ifndef STUB_STATE_H
 #define STUB_STATE_H
 #include <stdint.h>
@@ -56,12 +59,18 @@ static inline int plugged(unsigned vid, unsigned pid)
     return state_read(vid, pid, "plugged", v, sizeof v) && v[0] == '1';
 }
 
-/* Unplugs the device for a moment and plugs it in again, as a restart does. */
+static inline int restart_time(unsigned vid, unsigned pid)
+{
+    char v[16];
+    return state_read(vid, pid, "restart_ms", v, sizeof v) ? atoi(v) : 700;
+}
+
+/* Unplugs the device for its restart time and plugs it in again, as a restart does. */
 static inline void restart_device(unsigned vid, unsigned pid, int delay_ms)
 {
     usleep(delay_ms * 1000);
     state_write(vid, pid, "plugged", "0");
-    usleep(700 * 1000);
+    usleep(restart_time(vid, pid) * 1000);
     state_write(vid, pid, "plugged", "1");
 }
 

@@ -232,6 +232,26 @@ namespace Tests
         }
 
         [Fact]
+        public void DongleSlowToComeBackAfterTheUpdateShowsTheReconnectPrompt()
+        {
+            UsePackage("0565", "056E");
+            Device(PlainDongle, true, "1.2.0", "0.0.0");
+            devices.Set(PlainDongle, "restart_ms", "45000");
+            Form page = OpenUpdater();
+            Ui.WaitFor(() => Ui.Text(page, "label_cur_ver").Contains("1.2.0"), 20, "the dongle's version");
+
+            MessageBoxAnswer ok = Ui.Answer(DialogResult.OK);
+            Ui.Click(page, "buttonNext");
+            Ui.WaitFor(() => ok.Shown != null, 60, "the reconnect-timeout prompt");
+            Assert.Equal(WeldeLor.Localization.ResourceStr.donglereconntimeout, ok.Shown);
+            Assert.Equal("0", devices.Get(PlainDongle, "plugged"));
+
+            Ui.WaitFor(() => Common.updateInfo.updating_stage == 1, 30, "the dongle to come back");
+            Assert.Equal(WeldeLor.Localization.ResourceStr.donglealreadyupdate, Ui.Text(page, "labelPromptMessage"));
+            Assert.Equal("1.2.3", devices.Get(PlainDongle, "version"));
+        }
+
+        [Fact]
         public void DonglePluggedInLaterIsConnected()
         {
             UsePackage("0565", "056E");
