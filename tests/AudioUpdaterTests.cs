@@ -185,8 +185,8 @@ namespace Tests
             Ui.WaitFor(() => !Control(page, "labelCurFWver").Visible, 20, "the versions to hide");
             Assert.Equal(Common.greendarktheme, Control(page, "labelpluginDevice").ForeColor);
 
+            Assert.False(Common.deviceconnected);
             devices.Plug(BootLoader, true);
-            Common.deviceconnected = false;
             FormUpdateFW bootLoader = Open(new FormUpdateFW());
             Assert.Equal(Resources.anupdaterequired, Control(bootLoader, "labelPromptMessage").Text);
             Assert.True(Control(bootLoader, "buttonUpdate").Enabled);
@@ -201,11 +201,22 @@ namespace Tests
             FormUpdateFW page = Open(new FormUpdateFW());
             Ui.WaitFor(() => Control(page, "buttonUpdate").Enabled, 20, "the update button");
 
-            MessageBoxAnswer cancel = Ui.Answer(DialogResult.Cancel);
+            CustomProgressBar.CustomProgressBar bar = Ui.Field<CustomProgressBar.CustomProgressBar>(page, "progressBarupdate");
+
+            // Retry with the headset away waits for it to be plugged in again.
+            MessageBoxAnswer answers = Ui.Answer(DialogResult.Retry, DialogResult.Cancel);
             Ui.Click(page, "buttonUpdate");
-            Ui.WaitFor(() => Ui.Field<CustomProgressBar.CustomProgressBar>(page, "progressBarupdate").Value > 0, 20, "the transfer");
+            Ui.WaitFor(() => bar.Value > 0, 20, "the transfer");
             devices.Plug(Headset, false);
-            Ui.WaitFor(() => cancel.Shown != null, 20, "the retry dialog");
+            Ui.WaitFor(() => answers.Count == 1 && !bar.Visible, 20, "the page to wait for the headset");
+            Assert.Equal(Resources.updatefail, answers.Shown);
+            devices.Plug(Headset, true);
+            Ui.WaitFor(() => Control(page, "buttonUpdate").Enabled, 20, "the update button again");
+
+            Ui.Click(page, "buttonUpdate");
+            Ui.WaitFor(() => bar.Value > 0, 20, "the transfer");
+            devices.Plug(Headset, false);
+            Ui.WaitFor(() => answers.Count == 2, 20, "the retry dialog");
             Ui.WaitFor(() => Control(page, "labelUpdateInfor").Text == Resources.updatefailnoretry, 20, "the update-failed text");
             Assert.True(Control(page, "buttonCancel").Visible && Control(page, "buttonCancel").Enabled);
             Assert.Equal("1100", devices.Get(Headset, "version"));

@@ -131,35 +131,45 @@ namespace Tests
         }
 
         /// <summary>
-        /// Answers the next message box with the given result from inside its modal loop and
-        /// keeps the text it showed.
+        /// Answers the next message boxes with the given results in turn, from inside their modal
+        /// loops, and keeps the text the last one showed.
         /// </summary>
-        public static MessageBoxAnswer Answer(DialogResult result)
+        public static MessageBoxAnswer Answer(params DialogResult[] results)
         {
-            return new MessageBoxAnswer(result);
+            return new MessageBoxAnswer(results);
         }
     }
 
-    public class MessageBoxAnswer
+    public class MessageBoxAnswer : IDisposable
     {
         public string Shown;
+        public int Count;
         private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
 
-        public MessageBoxAnswer(DialogResult result)
+        public MessageBoxAnswer(DialogResult[] results)
         {
             timer.Tick += (sender, e) =>
             {
                 foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
                 {
-                    if (form.GetType().Name == "MessageBoxForm")
+                    if (form.GetType().Name == "MessageBoxForm" && form.DialogResult == DialogResult.None)
                     {
-                        timer.Stop();
                         Shown = Ui.Field<string>(form, "msgbox_text");
-                        form.DialogResult = result;
+                        form.DialogResult = results[Count++];
+                        if (Count == results.Length)
+                        {
+                            Dispose();
+                            return;
+                        }
                     }
                 }
             };
             timer.Start();
+        }
+
+        public void Dispose()
+        {
+            timer.Stop();
         }
     }
 }

@@ -188,6 +188,7 @@ namespace CyleRex
                 }
                 else
                 {
+                    Common.deviceconnected = false;
                     // For PIDs 0521/0526/0527/0529, a disconnect during DEVRESET is expected, so
                     // the plug-in prompt is not highlighted.
                     if ((curstate != eState.STATE_DEVRESET) || ((Common.updateInfo.PID != "0521") && (Common.updateInfo.PID != "0526") && (Common.updateInfo.PID != "0527") && (Common.updateInfo.PID != "0529")))
@@ -268,7 +269,7 @@ namespace CyleRex
 
             IntPtr mydevice = new IntPtr();
             mydevice = device.OpenAudio(Common.updateInfo.VID, Common.updateInfo.PID);
-            if (mydevice == IntPtr.Zero)
+            if ((mydevice == IntPtr.Zero) && Common.deviceconnected)
                 return;
             if (Common.deviceconnected)
             {
@@ -322,8 +323,7 @@ namespace CyleRex
                             {
                                 // Formats the version as major.MM.mm with two-digit minor fields,
                                 // for example bytes 1, 2, 15 give "1.02.15". The update decision
-                                // uses an ordinal-style string compare, so this zero padding keeps
-                                // the order numeric within each field.
+                                // compares the fields as numbers.
                                 stm32ver = String.Format("{0}.{1:d2}.{2:d2}", inreport[3], inreport[4], inreport[5]);
                             }
                             else
@@ -338,11 +338,11 @@ namespace CyleRex
                                 Common.updateInfo.ActSTM32FWVer = stm32ver;
                                 if (Common.devhwid == 128)
                                 {
-                                    Common.updateInfo.STM32VerSame = string.Compare(stm32ver, Common.updateInfo.SecondSTM32NewVer);
+                                    Common.updateInfo.STM32VerSame = new Version(stm32ver).CompareTo(new Version(Common.updateInfo.SecondSTM32NewVer));
                                 }
                                 else
                                 {
-                                    Common.updateInfo.STM32VerSame = string.Compare(stm32ver, Common.updateInfo.STM32NewVer);
+                                    Common.updateInfo.STM32VerSame = new Version(stm32ver).CompareTo(new Version(Common.updateInfo.STM32NewVer));
                                 }
                                 if (Common.updateInfo.STM32VerSame < 0)
                                 {
@@ -432,7 +432,8 @@ namespace CyleRex
         /// Sends one command on report ID rptid and polls input report 0x61 until byte 1 echoes
         /// controlid. It makes up to 10 reads with 100 ms between misses. The device handle is
         /// opened and closed on every call. It returns true only when an echo arrives, so a failed
-        /// set-report followed by a matching echo still counts as success.
+        /// set-report followed by a matching echo still counts as success, and ten reads without
+        /// one count as failure.
         /// </summary>
         private bool STM32CmdSend(byte rptid, byte controlid, byte datalen, byte[] data, byte[] retdata)
         {
@@ -465,11 +466,12 @@ namespace CyleRex
                     // attempt cannot match controlid.
                     Array.Clear(retdata, 0, retdata.Length);
                     retdata[0] = 0x61;
-                    ret = HIDClass.HidD_GetInputReport(hwStmDevice, retdata, retdata.Length);
+                    HIDClass.HidD_GetInputReport(hwStmDevice, retdata, retdata.Length);
 
                     trycount++;
                     if (retdata[1] != controlid)
                     {
+                        ret = false;
                         System.Threading.Thread.Sleep(100);
                         continue;
                     }
@@ -537,7 +539,7 @@ namespace CyleRex
                 }
                 else if (Common.updateInfo.UpdateSTM32 && (Common.updateInfo.ActSTM32FWVer != ""))
                 {
-                    labelCurFWver.Text = Properties.Resources.devicever + strSTMFWver + ".0";
+                    labelCurFWver.Text = Properties.Resources.devicever + strSTMFWver + "0";
                 }
                 else
                 {
@@ -818,6 +820,7 @@ namespace CyleRex
                     // The old chipset needs this pin direction set before flashing, and a failure
                     // here stops before UpdateCXFW is called.
                     result = device.SetwpPinDiretion(control, false);
+                    HIDClass.CloseHandle(control);
                     if (!result)
                     {
                         return;
@@ -939,7 +942,7 @@ namespace CyleRex
                     }
                     else if (Common.updateInfo.UpdateSTM32 && (Common.updateInfo.ActSTM32FWVer != ""))
                     {
-                        labelCurFWver.Text = Properties.Resources.devicever + strSTMFWver + ".0";
+                        labelCurFWver.Text = Properties.Resources.devicever + strSTMFWver + "0";
                     }
                     else
                     {
@@ -1320,7 +1323,8 @@ namespace CyleRex
         /// Streams STM32.bin, or SecondSTM32.bin when the hardware ID is 128, in Common.PACKLEN
         /// chunks as report 0x60/0x86. Each packet is retried up to 10 times, and each try polls up
         /// to 100 reads for an ack that matches the command, a status of 0x01 and the packet id.
-        /// After 10 failed tries the result becomes 0 and the loop stops.
+        /// After 10 failed tries, or once the device is gone, the result becomes 0 and the loop
+        /// stops.
         /// </summary>
         private void backgroundWorkerProgram_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
@@ -1381,9 +1385,8 @@ namespace CyleRex
                 
                 while (curcount < 10)
                 {
-                    // A disconnect leaves the retry loops early, but curcount is still checked. A
-                    // packet abandoned this way is treated as failed only once 10 tries have been
-                    // counted.
+                    // A disconnect leaves the retry loops early, and the packet then counts as
+                    // failed.
                     if (!Common.deviceconnected)
                         break;
                     HIDClass.HidD_SetOutputReport(hwStmDevice, inreport, inreport.Length);
@@ -1413,7 +1416,7 @@ namespace CyleRex
                     device.Delay(Common.updateInfo.RetryDelay);
                 }
                             
-                if (curcount >= 10)
+                if ((curcount >= 10) || !Common.deviceconnected)
                 {
                     e.Result = 0;
                     break;
@@ -1421,6 +1424,7 @@ namespace CyleRex
             }// while
             file.Close();
             fs.Close();
+            HIDClass.CloseHandle(hwStmDevice);
             if (Convert.ToInt32(e.Result) == 1) // if ok
             {
                 e.Result = 1;
