@@ -252,6 +252,59 @@ namespace Tests
         }
 
         [Fact]
+        public void RetryAfterThreeReconnectTimeoutsStartsAfresh()
+        {
+            UsePackage("0565", "056E");
+            Device(PlainDongle, true, "1.2.0", "0.0.0");
+            Device(PlainHeadset, true, "1.4.0", "0.0.0");
+            devices.Set(PlainDongle, "restart_ms", "150000");
+            devices.Set(PlainHeadset, "restart_ms", "3000");
+            Form page = OpenUpdater();
+            Ui.WaitFor(() => Ui.Text(page, "label_cur_ver").Contains("1.2.0"), 20, "the dongle's version");
+
+            using (MessageBoxAnswer answers = Ui.Answer(DialogResult.OK, DialogResult.OK, DialogResult.OK, DialogResult.Retry))
+            {
+                Ui.Click(page, "buttonNext");
+                Ui.WaitFor(() => answers.Count == 4, 160, "three reconnect timeouts and the retry dialog");
+                Assert.Equal(WeldeLor.Localization.ResourceStr.updatefail, answers.Shown);
+            }
+            devices.Plug(PlainDongle, true);
+            Ui.WaitFor(() => Ui.Text(page, "labelPromptMessage") == WeldeLor.Localization.ResourceStr.donglealreadyupdate, 20, "the dongle's new version");
+
+            // The next apply waits for its device again instead of failing at once.
+            Detach();
+            using (MessageBoxAnswer none = Ui.Answer(DialogResult.Cancel))
+            {
+                Ui.Click(page, "buttonNext");
+                Ui.WaitFor(() => Ui.Text(page, "label_cur_ver").Contains("1.4.0"), 30, "the headset's version");
+                Ui.Click(page, "buttonNext");
+                Ui.WaitFor(() => Common.updateInfo.updating_stage == 3 || none.Count > 0, 30, "the headset update");
+                Assert.Equal(0, none.Count);
+            }
+        }
+
+        [Fact]
+        public void MissingHapticImageOffersRetry()
+        {
+            UsePackage("0568", "0567");
+            Device(Dongle, true, "1.2.3", "1.0.5");
+            Device(ControlHubHeadset, true, "1.4.0", "1.0.9");
+            Form page = OpenUpdater();
+            Ui.WaitFor(() => Ui.Text(page, "labelPromptMessage") == WeldeLor.Localization.ResourceStr.controlhubhaslatestfw, 20, "already updated");
+            Ui.Click(page, "buttonNext");
+            Ui.WaitFor(() => Ui.Text(page, "label_cur_ver").Contains("1.4.0-1.0.9"), 30, "the headset's versions");
+
+            File.Delete(Common.updateInfo.haptic_fw_file_path.Replace('\\', '/'));
+            Detach();
+            using (MessageBoxAnswer cancel = Ui.Answer(DialogResult.Cancel))
+            {
+                Ui.Click(page, "buttonNext");
+                Ui.WaitFor(() => cancel.Count == 1 && !page.Visible, 20, "the retry dialog");
+                Assert.Equal(WeldeLor.Localization.ResourceStr.updatefail, cancel.Shown);
+            }
+        }
+
+        [Fact]
         public void DonglePluggedInLaterIsConnected()
         {
             UsePackage("0565", "056E");

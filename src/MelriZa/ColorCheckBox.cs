@@ -126,9 +126,11 @@ namespace MelriZa
                     DrawRounded(g, pen, 0, 0, 20, 20, 6);
                 }
             }
-            // The Font and SolidBrush made here are never disposed, so each paint makes new GDI
-            // objects.
-            g.DrawString(Texts, new Font("Arial", 14f, FontStyle.Regular, GraphicsUnit.Pixel), new SolidBrush(ixtelinGray), 30f, 2f);
+            using (Font font = new Font("Arial", 14f, FontStyle.Regular, GraphicsUnit.Pixel))
+            using (SolidBrush brush = new SolidBrush(ixtelinGray))
+            {
+                g.DrawString(Texts, font, brush, 30f, 2f);
+            }
 
         }
         /// <summary>
@@ -149,6 +151,7 @@ namespace MelriZa
 
             gp.CloseFigure();
             graphics.DrawPath(pen, gp);
+            gp.Dispose();
         }
 
         //自动调整大小以适应文本

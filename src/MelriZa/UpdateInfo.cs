@@ -231,16 +231,18 @@ namespace MelriZa
             sDgVID = res.GetObject(DGVID).ToString();
             sDgPID = res.GetObject(DGPID).ToString();
             Common.fordummy = Convert.ToBoolean(res.GetObject(IISDUMMY));
-            // On any parse failure the constructor returns early without closing res, and later
-            // images are not written.
+            // On any parse failure the constructor returns early, and later images are not
+            // written.
             if(!ParseFWFile(dongle_fw_file_path, DGFWSIZE, DGFWSECTOR))
             {
                 MessageBox.Show("Parse Firmware File Error.");
+                res.Close();
                 return;
             }
             if (!ParseFWFile(headset_fw_file_path, HSFWSIZE, HSFWSECTOR))
             {
                 MessageBox.Show("Parse Firmware File Error.");
+                res.Close();
                 return;
             }
             // Only this PID pair carries haptic and base-station images and versions. For other
@@ -252,18 +254,21 @@ namespace MelriZa
                 if (!ParseFWFile(haptic_fw_file_path, HAPTIC_FW_SIZE, HAPTIC_FW_SECTOR))
                 {
                     MessageBox.Show("Parse Firmware File Error.");
+                    res.Close();
                     return;
                 }
 
                 if (!ParseFWFile(hs_slv_fw_file_path, HS_SLV_FW_SIZE, HS_SLV_FW_SECTOR))
                 {
                     MessageBox.Show("Parse Firmware File Error.");
+                    res.Close();
                     return;
                 }
 
                 if (!ParseFWFile(bs_mcu_fw_file_path, BSMCU_FW_SIZE, BSMCU_FW_SECTOR))
                 {
                     MessageBox.Show("Parse Firmware File Error.");
+                    res.Close();
                     return;
                 }
             }else if ((sDgPID.Contains("577") && sHsPID.Contains("576")) ||
@@ -276,6 +281,7 @@ namespace MelriZa
                 if (!ParseFWFile(hs_slv_fw_file_path, HS_SLV_FW_SIZE, HS_SLV_FW_SECTOR))
                 {
                     MessageBox.Show("Parse Firmware File Error.");
+                    res.Close();
                     return;
                 }
             }
@@ -291,17 +297,19 @@ namespace MelriZa
         /// </summary>
         public bool ParseFWFile(string fw_path, string file_size, string fw_sector)
         {
+            FileStream fs = null;
+            BinaryWriter w = null;
+            ResourceSet res = null;
             try
             {
                 byte[] fw;
                 int fw_sec;
-                ResourceSet res;
                 long filesize = 0;
                 long filecount;
 
                 // FileMode.Create truncates any file left from an earlier run.
-                FileStream fs = new FileStream(fw_path, FileMode.Create);
-                BinaryWriter w = new BinaryWriter(fs);
+                fs = new FileStream(fw_path, FileMode.Create);
+                w = new BinaryWriter(fs);
                 res = new ResourceSet(Common.resfile);
                 filecount = Convert.ToInt64(res.GetObject(file_size));
                 fw_sec = 0;
@@ -320,9 +328,16 @@ namespace MelriZa
             }
             catch (Exception e)
             {
-                // Errors only go to the console, and the caller sees just false. On that path the
-                // stream and resource set are left open.
+                // Errors only go to the console, and the caller sees just false.
                 Console.WriteLine(e.Message);
+                if (w != null)
+                {
+                    w.Close();
+                }
+                if (res != null)
+                {
+                    res.Close();
+                }
                 return false;
             }
         }

@@ -651,7 +651,10 @@ namespace WeldeLor
             stopMsgThread();
             // Results still queued from a previous session are dropped so they are not applied to
             // the new one.
-            msgQueue.Clear();
+            lock (this.mLock)
+            {
+                msgQueue.Clear();
+            }
             isRunning = true;
             mMsgProcessThread = new Thread(new
             ThreadStart(this.FWUpdateResult));
@@ -664,7 +667,10 @@ namespace WeldeLor
             {
                 if (mMsgProcessThread != null)
                 {
-                    msgQueue.Clear();
+                    lock (this.mLock)
+                    {
+                        msgQueue.Clear();
+                    }
 
                     // Locking on the thread object does not stop the worker. isRunning=false ends
                     // its loop, and Join waits at most one second before giving up.
@@ -751,6 +757,7 @@ namespace WeldeLor
                                             ApplyNewFirmwareEx(headset_conn_handle, 20);
                                             is_reopen_sdk = false;
                                         }
+                                        isApplyNewFw = true;
                                         //Reconnect time period.
                                         if (!backgroundWorker_reconnect_timeout.IsBusy)
                                         {
@@ -1822,6 +1829,9 @@ namespace WeldeLor
                     }
                     isBeingTransfer = false;
                     isUpdatingStep = false;
+                    isApplyNewFw = false;
+                    checkdevconn = false;
+                    reconnretry = 0;
                     is_reopen_sdk = false;
                     FWupdated = false;
                     isDgConn = false;
@@ -1865,6 +1875,14 @@ namespace WeldeLor
             if (renderHandle.IsAllocated)
             {
                 renderHandle.Free();
+            }
+            if (mMcuHandle != IntPtr.Zero)
+            {
+                ProtocolInterface.CloseDevice(mMcuHandle);
+            }
+            if (mHapHandle != IntPtr.Zero)
+            {
+                ProtocolInterface.CloseDevice(mHapHandle);
             }
             gLog.Info("Form Closing-->stopMsgThread()-->CloseAirohaSDKEx()");
             Thread.Sleep(500);
@@ -2039,7 +2057,10 @@ namespace WeldeLor
                                     }
                                     gLog.Info("stopMsgThread()-->CloseAirohaSDKEx()");
                                     Thread.Sleep(2000);
-                                    InitializeDongle();
+                                    if (InitializeDongle())
+                                    {
+                                        startMsgThread();
+                                    }
                                 }
                             }
                             else if (Common.updateInfo.updating_stage == 2 && isHsConn)
@@ -2054,7 +2075,10 @@ namespace WeldeLor
                                     }
                                     gLog.Info("stopMsgThread()-->CloseAirohaSDKEx()");
                                     Thread.Sleep(200);
-                                    InitializeHeadset();
+                                    if (InitializeHeadset())
+                                    {
+                                        startMsgThread();
+                                    }
                                 }
                             }
                             else
@@ -2317,7 +2341,12 @@ namespace WeldeLor
             ProtocolInterface.SetUSBReportLength(64);
             UInt16 vid = Convert.ToUInt16(Common.updateInfo.headset_VID, 16);
             UInt16 pid = Convert.ToUInt16(Common.updateInfo.headset_PID, 16);
-            IntPtr handle = ProtocolInterface.OpenDevice(vid, pid);
+            if (mHapHandle != IntPtr.Zero)
+            {
+                ProtocolInterface.CloseDevice(mHapHandle);
+            }
+            // Kept in mHapHandle, so the next version read or the form's closing closes it.
+            IntPtr handle = mHapHandle = ProtocolInterface.OpenDevice(vid, pid);
 
             byte mode = 0;
             int ret = ProtocolInterface.GetMCUOTAMode(handle, ref mode);
@@ -2445,7 +2474,7 @@ namespace WeldeLor
 
         private void backgroundWorker_haptic_update_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            int ret = Convert.ToInt32(e.Result);
+            int ret = (e.Error != null) ? (int)ProtocolInterface.ERROR_CODE.FAIL_UNDEFINE : Convert.ToInt32(e.Result);
             if (ret == (int)ProtocolInterface.ERROR_CODE.MCU_NEED_POWER_OFF)
             {
                 if (!backgroundWorker_update.IsBusy)
