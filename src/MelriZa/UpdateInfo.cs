@@ -297,7 +297,6 @@ namespace MelriZa
         /// </summary>
         public bool ParseFWFile(string fw_path, string file_size, string fw_sector)
         {
-            FileStream fs = null;
             BinaryWriter w = null;
             ResourceSet res = null;
             try
@@ -308,7 +307,7 @@ namespace MelriZa
                 long filecount;
 
                 // FileMode.Create truncates any file left from an earlier run.
-                fs = new FileStream(fw_path, FileMode.Create);
+                FileStream fs = new FileStream(fw_path, FileMode.Create);
                 w = new BinaryWriter(fs);
                 res = new ResourceSet(Common.resfile);
                 filecount = Convert.ToInt64(res.GetObject(file_size));
