@@ -2,8 +2,6 @@ using System;
 
 using System.Runtime.InteropServices;
 
-using MelriZa;
-
 namespace MelriZa
 {
     public static class AirohaDFUInterface

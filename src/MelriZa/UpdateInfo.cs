@@ -15,7 +15,7 @@ namespace MelriZa
         public int updating_stage;
 
         //strings of version code, vid, pid from resource .
-        const string IISDUMMY = "Is Dummy Release";
+        const string ISDUMMY = "Is Dummy Release";
         private string sHsFwVer = null;
         private string sDgFwVer = null;
         private string sHsVID = null;
@@ -230,7 +230,7 @@ namespace MelriZa
             sHsPID = res.GetObject(HSPID).ToString();
             sDgVID = res.GetObject(DGVID).ToString();
             sDgPID = res.GetObject(DGPID).ToString();
-            Common.fordummy = Convert.ToBoolean(res.GetObject(IISDUMMY));
+            Common.fordummy = Convert.ToBoolean(res.GetObject(ISDUMMY));
             // On any parse failure the constructor returns early, and later images are not
             // written.
             if(!ParseFWFile(dongle_fw_file_path, DGFWSIZE, DGFWSECTOR))

@@ -43,9 +43,9 @@ namespace MelriZa
             // one.
             Point mp = currForm.Location;
             currForm.Dispose();
-            // Only indices 0 to 3 map to pages in the list. Any NextPage value of 4 or more skips
+            // Only the pages before Close are in the list. Close, or any value after it, skips
             // straight to ending the process.
-            if ((int)Common.NextPage < 4)
+            if (Common.NextPage < PageIndex.Close)
             {
                 currForm = deviceForms.ElementAt((int)Common.NextPage);
                 // Pages that were already shown and closed are disposed, so they are rebuilt here.
