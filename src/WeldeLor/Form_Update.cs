@@ -398,9 +398,8 @@ namespace WeldeLor
                 init_dongle_param = new INIT_PARAM();
                 init_dongle_param.vid = vid;
                 init_dongle_param.pid = pid;
-                // Dongle sessions use connection type 2. Headsets use 0; see InitializeHeadset.
-                init_dongle_param.conn_dev_type = 2;
-                init_dongle_param.target_dev_type = 0;
+                init_dongle_param.conn_dev_type = (int)AirohaDeviceType.DONGLE;
+                init_dongle_param.target_dev_type = (int)AirohaCmdRecipient.LOCAL;
                 if (Common.fordebug)
                 {
                     init_dongle_param.log_cb = logCallback;
@@ -460,17 +459,17 @@ namespace WeldeLor
                 init_headset_param = new INIT_PARAM();
                 init_headset_param.vid = vid;
                 init_headset_param.pid = pid;
-                init_headset_param.conn_dev_type = 0;
+                init_headset_param.conn_dev_type = (int)AirohaDeviceType.HEADSET;
                 if (Common.updateInfo.headset_PID == "0567" ||Common.updateInfo.headset_PID == "0576" || Common.updateInfo.headset_PID == "0A4E" ||
                     Common.updateInfo.headset_PID == "101C" || Common.updateInfo.headset_PID == "0579" || Common.updateInfo.headset_PID == "0A51" ||
                     Common.updateInfo.headset_PID == "101F")
                 {
                     // dual system firmware updater
-                    init_headset_param.target_dev_type = 4;
+                    init_headset_param.target_dev_type = (int)AirohaCmdRecipient.DUAL;
                 }
                 else
                 {
-                    init_headset_param.target_dev_type = 0;
+                    init_headset_param.target_dev_type = (int)AirohaCmdRecipient.LOCAL;
                 }
                 if (Common.fordebug)
                 {
@@ -680,10 +679,7 @@ namespace WeldeLor
 
                         if (mMsgProcessThread != null)
                         {
-                            if (mMsgProcessThread != null)
-                            {
-                                mMsgProcessThread.Join(1000);
-                            }
+                            mMsgProcessThread.Join(1000);
                         }
                     }
 
@@ -715,10 +711,10 @@ namespace WeldeLor
                     {
                         this.BeginInvoke(new MethodInvoker(() =>
                         {
-                            // Message 10007 carries SDK log text. devisreconnect records whether
+                            // RECONNECT carries SDK log text. devisreconnect records whether
                             // the SDK is reconnecting by itself, and while it is set the reconnect
                             // paths do not reopen the SDK.
-                            if (info.msgID == 10007)
+                            if (info.msgID == (int)AirohaMessageID.RECONNECT)
                             {
                                 string log_text = Encoding.Default.GetString(info.extra3).Trim('\0');
                                 if (log_text.Contains("Start to reconnect"))
@@ -730,7 +726,7 @@ namespace WeldeLor
                                     devisreconnect = false;
                                 }
                             }
-                            else if (info.msgID == 10001)
+                            else if (info.msgID == (int)AirohaMessageID.NORMAL)
                             {
                                 // Seeing FotaPingTask after a transfer starts the apply step.
                                 // FWupdated stops it from being applied twice once the transfer
@@ -770,16 +766,16 @@ namespace WeldeLor
                                     }
                                 }
                             }
-                            switch (info.statusCode)
+                            switch ((AirohaStatusCode)info.statusCode)
                             {
-                                case 0:
+                                case AirohaStatusCode.STATUS_SUCCESS:
                                     {
-                                        // Messages 10003/10004 carry the version string. It is
+                                        // The FOTA info queries carry the version string. It is
                                         // used only while a read is pending and no update is
                                         // running, and clearing the read flag makes sure it is
                                         // compared only once.
-                                        if (info.msgID == 10003 ||
-                                            info.msgID == 10004)
+                                        if (info.msgID == (int)AirohaMessageID.QUERY_SINGLE_FOTA_INFO ||
+                                            info.msgID == (int)AirohaMessageID.QUERY_DUAL_FOTA_INFO)
                                         {
                                             if (Encoding.Default.GetString(info.extra3).Trim('\0').Contains("BATTERY_LEVEL_LOW"))
                                             {
@@ -813,7 +809,7 @@ namespace WeldeLor
 
                                             }
                                         }
-                                        else if (info.msgID == 9001)
+                                        else if (info.msgID == (int)AirohaMessageID.CHIP_SETTING)
                                         {
                                             Console.WriteLine(string.Format("Dongle Handle:{0:D}", dongle_conn_handle));
                                             Console.WriteLine(string.Format("Headset Handle:{0:D}", headset_conn_handle));
@@ -830,11 +826,11 @@ namespace WeldeLor
                                         }
                                         break;
                                     }
-                                case 2:
+                                case AirohaStatusCode.STATUS_TIMEOUT:
                                     {
                                         // A failed agent version read is recovered by reopening
-                                        // the SDK and reconnecting. Any other status-2 failure
-                                        // goes to the retry dialog.
+                                        // the SDK and reconnecting. Any other timeout goes to the
+                                        // retry dialog.
                                         if (Encoding.Default.GetString(info.extra3).Trim('\0').Contains("READ_AGENT_FW_VERSION"))
                                         {
                                             stopMsgThread();
@@ -860,7 +856,7 @@ namespace WeldeLor
                                         }
                                         break;
                                     }
-                                case 5:
+                                case AirohaStatusCode.STATUS_REBOOT:
                                     {
                                         if (isBeingTransfer)
                                         {
@@ -892,7 +888,7 @@ namespace WeldeLor
                                         }
                                         break;
                                     }
-                                case 4:
+                                case AirohaStatusCode.STATUS_FAIL:
                                     {
                                         if (isBeingTransfer)
                                         {
@@ -900,7 +896,7 @@ namespace WeldeLor
                                         }
                                         break;
                                     }
-                                case 8:
+                                case AirohaStatusCode.STATUS_DISCONNECT:
                                     {
                                         if (isBeingTransfer)
                                         {
@@ -908,9 +904,9 @@ namespace WeldeLor
                                         }
                                         break;
                                     }
-                                // Status 7 either finishes a pending apply or, when there is none,
+                                // CONNECT either finishes a pending apply or, when there is none,
                                 // clears the update flag and reads the version again.
-                                case 7:
+                                case AirohaStatusCode.STATUS_CONNECT:
                                     {
                                         OnSetProgressBar(100);
                                         if (Common.updateInfo.updating_stage == 0 && isApplyNewFw)
@@ -939,7 +935,7 @@ namespace WeldeLor
                                         }
                                         break;
                                     }
-                                case 1:
+                                case AirohaStatusCode.STATUS_DFU_SUCCESS:
                                     {
                                         OnSetProgressBar(100);
                                         if (Common.updateInfo.updating_stage == 0 && isApplyNewFw)
@@ -954,9 +950,9 @@ namespace WeldeLor
                                         }
                                         break;
                                     }
-                                case 9:
+                                case AirohaStatusCode.STATUS_NOTIFY:
                                     {
-                                        if (info.msgID == 10000)
+                                        if (info.msgID == (int)AirohaMessageID.PROGRESS)
                                         {
                                             FWupdated = true;
                                             // Progress arrives as decimal text in extra3. Text
@@ -1527,12 +1523,12 @@ namespace WeldeLor
 
         private void buttonCancel_MouseEnter(object sender, EventArgs e)
         {
-            this.buttonCancel.BackgroundImage = Resources.button_cancel_hover; ;
+            this.buttonCancel.BackgroundImage = Resources.button_cancel_hover;
         }
 
         private void buttonCancel_MouseLeave(object sender, EventArgs e)
         {
-            this.buttonCancel.BackgroundImage = Resources.button_cancel_normal; ;
+            this.buttonCancel.BackgroundImage = Resources.button_cancel_normal;
         }
 
         private void buttonCancel_Click(object sender, EventArgs e)
@@ -1922,7 +1918,7 @@ namespace WeldeLor
                 Thread.Sleep(200);
                 // The SDK is given a battery level of 20 before the file path and transfer start
                 // are set.
-                SetBatteryLevelEx(dongle_conn_handle, (byte)20);
+                SetBatteryLevelEx(dongle_conn_handle, 20);
                 SetTargetDeviceEx(dongle_conn_handle, (byte)AirohaCmdRecipient.LOCAL);
                 SetDfuAgentFilepathEx(dongle_conn_handle, Common.updateInfo.dongle_fw_file_path);
                 StartDataTransferEx(dongle_conn_handle);
@@ -1950,7 +1946,7 @@ namespace WeldeLor
                 }
 
                 Thread.Sleep(200);
-                SetBatteryLevelEx(headset_conn_handle, (byte)20);
+                SetBatteryLevelEx(headset_conn_handle, 20);
                 if (Common.updateInfo.headset_PID == "0567" || Common.updateInfo.headset_PID == "0576" || Common.updateInfo.headset_PID == "0A4E" ||
                     Common.updateInfo.headset_PID == "101C" || Common.updateInfo.headset_PID == "0579" || Common.updateInfo.headset_PID == "0A51" ||
                     Common.updateInfo.headset_PID == "101F")
@@ -2093,15 +2089,15 @@ namespace WeldeLor
         }
         private void Log_Output(int log_level, string log_text)
         {
-            if (log_level == 1)
+            if (log_level == (int)LOG_LEVEL.LOG_INFO)
             {
                 gLog.Info(log_text);
             }
-            else if (log_level == 2)
+            else if (log_level == (int)LOG_LEVEL.LOG_DEBUG)
             {
                 gLog.Debug(log_text);
             }
-            else if (log_level == 0)
+            else if (log_level == (int)LOG_LEVEL.LOG_ERROR)
             {
                 gLog.Error(log_text);
             }
@@ -2154,7 +2150,7 @@ namespace WeldeLor
                     if (mMcuHandle != IntPtr.Zero)
                     {
                         byte[] version = new byte[4];
-                        if (ProtocolInterface.GetBasestationVersion(mMcuHandle, version) == 0)
+                        if (ProtocolInterface.GetBasestationVersion(mMcuHandle, version) == (int)ProtocolInterface.ERROR_CODE.E_SUCCESSFUL)
                         {
                             // The base-station version is a decimal-packed int. For example, 10203
                             // gives 1.2.3 (10203/10000=1, 203/100=2, 10203%100=3).
