@@ -28,8 +28,8 @@ namespace WeldeLor
         private DeviceListener deviceListener = new DeviceListener();
         private Common.VidPid dgVidPid;
         private Common.VidPid hsVidPid;
-        private SDK_ApiResultCallback render;
-        private GCHandle renderHandle;
+        private SDK_ApiResultCallback resultCallback;
+        private GCHandle resultCallbackHandle;
         private INIT_PARAM init_dongle_param;
         private INIT_PARAM init_headset_param;
         private int dongle_conn_handle = -1;
@@ -285,9 +285,9 @@ namespace WeldeLor
                             stopMsgThread();
                             CloseAirohaSDKEx();
                             gLog.Info("stopMsgThread()-->CloseAirohaSDKEx()");
-                            if (renderHandle.IsAllocated)
+                            if (resultCallbackHandle.IsAllocated)
                             {
-                                renderHandle.Free();
+                                resultCallbackHandle.Free();
                             }
                             Thread.Sleep(1000);
                             //connect dongle
@@ -300,9 +300,9 @@ namespace WeldeLor
                         {
                             stopMsgThread();
                             CloseAirohaSDKEx();
-                            if (renderHandle.IsAllocated)
+                            if (resultCallbackHandle.IsAllocated)
                             {
-                                renderHandle.Free();
+                                resultCallbackHandle.Free();
                             }
                             gLog.Info("stopMsgThread()-->CloseAirohaSDKEx()");
                             Thread.Sleep(1000);
@@ -334,9 +334,9 @@ namespace WeldeLor
                         {
                             stopMsgThread();
                             CloseAirohaSDKEx();
-                            if (renderHandle.IsAllocated)
+                            if (resultCallbackHandle.IsAllocated)
                             {
-                                renderHandle.Free();
+                                resultCallbackHandle.Free();
                             }
                             gLog.Info("dongle disconnect: -->CloseAirohaSDKEx().");
                             OnInitialization();
@@ -366,9 +366,9 @@ namespace WeldeLor
                         {
                             stopMsgThread();
                             CloseAirohaSDKEx();
-                            if (renderHandle.IsAllocated)
+                            if (resultCallbackHandle.IsAllocated)
                             {
-                                renderHandle.Free();
+                                resultCallbackHandle.Free();
                             }
                             gLog.Info("headset disconnect: -->CloseAirohaSDKEx().");
                             OnInitialization();
@@ -409,12 +409,12 @@ namespace WeldeLor
                     init_dongle_param.log_cb = null;
                 }
 
-                render = new SDK_ApiResultCallback(this.updateDongleResult);
+                resultCallback = new SDK_ApiResultCallback(this.updateDongleResult);
                 // The delegate is pinned through a GCHandle because the native SDK keeps calling
                 // it after this method returns. Every CloseAirohaSDKEx is paired with freeing this
                 // handle.
-                renderHandle = GCHandle.Alloc(render);
-                init_dongle_param.result_cb = render;
+                resultCallbackHandle = GCHandle.Alloc(resultCallback);
+                init_dongle_param.result_cb = resultCallback;
                 // -1 is the only failure value checked. Any other return is taken as success and a
                 // device handle is requested.
                 int InitializeSate = InitializeAirohaSDKEx(init_dongle_param);
@@ -429,11 +429,11 @@ namespace WeldeLor
                 else
                 {
                     CloseAirohaSDKEx();
-                    if (renderHandle.IsAllocated)
+                    if (resultCallbackHandle.IsAllocated)
                     {
-                        renderHandle.Free();
+                        resultCallbackHandle.Free();
                     }
-                    render = null;
+                    resultCallback = null;
                     gLog.Info("InitializeAirohaSDKEx: fail -->CloseAirohaSDKEx().");
                     return false;
                 }
@@ -480,9 +480,9 @@ namespace WeldeLor
                     init_headset_param.log_cb = null;
                 }
 
-                render = new SDK_ApiResultCallback(this.updateHeadsetResult);
-                renderHandle = GCHandle.Alloc(render);
-                init_headset_param.result_cb = render;
+                resultCallback = new SDK_ApiResultCallback(this.updateHeadsetResult);
+                resultCallbackHandle = GCHandle.Alloc(resultCallback);
+                init_headset_param.result_cb = resultCallback;
                 int InitializeSate = InitializeAirohaSDKEx(init_headset_param);
                 gLog.Info("SDK_ApiResultCallback(updateHeadsetResult)-->InitializeAirohaSDKEx(init_headset_param).");
                 if (InitializeSate != -1)
@@ -495,9 +495,9 @@ namespace WeldeLor
                 else
                 {
                     CloseAirohaSDKEx();
-                    if (renderHandle.IsAllocated)
+                    if (resultCallbackHandle.IsAllocated)
                     {
-                        renderHandle.Free();
+                        resultCallbackHandle.Free();
                     }
                     gLog.Info("InitializeAirohaSDKEx: fail -->CloseAirohaSDKEx().");
                     return false;
@@ -835,9 +835,9 @@ namespace WeldeLor
                                         {
                                             stopMsgThread();
                                             CloseAirohaSDKEx();
-                                            if (renderHandle.IsAllocated)
+                                            if (resultCallbackHandle.IsAllocated)
                                             {
-                                                renderHandle.Free();
+                                                resultCallbackHandle.Free();
                                             }
                                             if (Common.updateInfo.updating_stage == 0)
                                             {
@@ -1261,9 +1261,9 @@ namespace WeldeLor
 
                         stopMsgThread();
                         CloseAirohaSDKEx();
-                        if (renderHandle.IsAllocated)
+                        if (resultCallbackHandle.IsAllocated)
                         {
-                            renderHandle.Free();
+                            resultCallbackHandle.Free();
                         }
                     }
                     else
@@ -1342,9 +1342,9 @@ namespace WeldeLor
 
                         stopMsgThread();
                         CloseAirohaSDKEx();
-                        if (renderHandle.IsAllocated)
+                        if (resultCallbackHandle.IsAllocated)
                         {
-                            renderHandle.Free();
+                            resultCallbackHandle.Free();
                         }
                     }
                     else
@@ -1388,9 +1388,9 @@ namespace WeldeLor
             isUpdatingStep = false;
             stopMsgThread();
             CloseAirohaSDKEx();
-            if (renderHandle.IsAllocated)
+            if (resultCallbackHandle.IsAllocated)
             {
-                renderHandle.Free();
+                resultCallbackHandle.Free();
             }
             gLog.Info("stopMsgThread()-->CloseAirohaSDKEx()");
 
@@ -1819,9 +1819,9 @@ namespace WeldeLor
                 {
                     stopMsgThread();
                     CloseAirohaSDKEx();
-                    if (renderHandle.IsAllocated)
+                    if (resultCallbackHandle.IsAllocated)
                     {
-                        renderHandle.Free();
+                        resultCallbackHandle.Free();
                     }
                     isBeingTransfer = false;
                     isUpdatingStep = false;
@@ -1868,9 +1868,9 @@ namespace WeldeLor
 
             stopMsgThread();
             CloseAirohaSDKEx();
-            if (renderHandle.IsAllocated)
+            if (resultCallbackHandle.IsAllocated)
             {
-                renderHandle.Free();
+                resultCallbackHandle.Free();
             }
             if (mMcuHandle != IntPtr.Zero)
             {
@@ -2047,9 +2047,9 @@ namespace WeldeLor
                                 {
                                     stopMsgThread();
                                     CloseAirohaSDKEx();
-                                    if (renderHandle.IsAllocated)
+                                    if (resultCallbackHandle.IsAllocated)
                                     {
-                                        renderHandle.Free();
+                                        resultCallbackHandle.Free();
                                     }
                                     gLog.Info("stopMsgThread()-->CloseAirohaSDKEx()");
                                     Thread.Sleep(2000);
@@ -2065,9 +2065,9 @@ namespace WeldeLor
                                 {
                                     stopMsgThread();
                                     CloseAirohaSDKEx();
-                                    if (renderHandle.IsAllocated)
+                                    if (resultCallbackHandle.IsAllocated)
                                     {
-                                        renderHandle.Free();
+                                        resultCallbackHandle.Free();
                                     }
                                     gLog.Info("stopMsgThread()-->CloseAirohaSDKEx()");
                                     Thread.Sleep(200);
@@ -2108,9 +2108,9 @@ namespace WeldeLor
         {
             stopMsgThread();
             CloseAirohaSDKEx();
-            if (renderHandle.IsAllocated)
+            if (resultCallbackHandle.IsAllocated)
             {
-                renderHandle.Free();
+                resultCallbackHandle.Free();
             }
             //Before connect headset, close sdk.
             gLog.Info("stopMsgThread()-->CloseAirohaSDKEx(): before connect headset.");
@@ -2203,9 +2203,9 @@ namespace WeldeLor
             {
                 stopMsgThread();
                 CloseAirohaSDKEx();
-                if (renderHandle.IsAllocated)
+                if (resultCallbackHandle.IsAllocated)
                 {
-                    renderHandle.Free();
+                    resultCallbackHandle.Free();
                 }
                 Thread.Sleep(500);
 
@@ -2320,9 +2320,9 @@ namespace WeldeLor
         {
             stopMsgThread();
             CloseAirohaSDKEx();
-            if (renderHandle.IsAllocated)
+            if (resultCallbackHandle.IsAllocated)
             {
-                renderHandle.Free();
+                resultCallbackHandle.Free();
             }
             Thread.Sleep(500);
 
