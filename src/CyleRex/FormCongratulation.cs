@@ -18,10 +18,10 @@ namespace CyleRex
         
         private void FormCongratulation_Load(object sender, EventArgs e)
         {
-            base.DoubleBuffered = true;
-            base.SetStyle(ControlStyles.UserPaint, true);
-            base.SetStyle(ControlStyles.AllPaintingInWmPaint, true);
-            base.SetStyle(ControlStyles.DoubleBuffer, true);
+            DoubleBuffered = true;
+            SetStyle(ControlStyles.UserPaint, true);
+            SetStyle(ControlStyles.AllPaintingInWmPaint, true);
+            SetStyle(ControlStyles.DoubleBuffer, true);
             // Picks the product picture by PID. An unknown PID falls back to a blank image, so
             // this never leaves the designer default in place. PID "0521" has two colour variants,
             // chosen by devedition.
@@ -122,24 +122,24 @@ namespace CyleRex
             buttonClose.Text = Resources.close;
             // Keeps the version label and close button at fixed margins from the bottom right. The
             // Shown handler moves the button again using the form size.
-            labelDevFWver.Location = new Point(labelDevFWver.Location.X, base.ClientSize.Height - 32 - labelDevFWver.Height);
-            buttonClose.Location = new Point(base.ClientSize.Width - 40 - buttonClose.Width, base.ClientSize.Height - 30 - buttonClose.Size.Height);
+            labelDevFWver.Location = new Point(labelDevFWver.Location.X, ClientSize.Height - 32 - labelDevFWver.Height);
+            buttonClose.Location = new Point(ClientSize.Width - 40 - buttonClose.Width, ClientSize.Height - 30 - buttonClose.Size.Height);
             buttonClose.ForeColor = Common.btnfontcolor;
             // Deletes the temporary firmware images from the application folder. Only the image
             // that matches the firmware type is removed, .ptc for the headset and .sfs otherwise.
             // The STM32 images are removed whenever they exist.
-            string text = "";
+            string cxfwPath;
             if (Common.updateInfo.FWType == FWFileType.PTC)
             {
-                text = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "CXFW.ptc";
+                cxfwPath = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "CXFW.ptc";
             }
             else
             {
-                text = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "CXFW.sfs";
+                cxfwPath = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "CXFW.sfs";
             }
-            if (File.Exists(text))
+            if (File.Exists(cxfwPath))
             {
-                File.Delete(text);
+                File.Delete(cxfwPath);
             }
             if (File.Exists(AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "STM32.bin"))
             {
@@ -233,16 +233,16 @@ namespace CyleRex
             // form is shown, so it no longer covers other windows.
             TopMost = false;
             Common.NextPage = PageIndex.Close;
-            float num = (float)Width / 720f;
+            float scale = Width / 720f;
             // Steps the header font down one point at a time until the header fits beside the logo
             // with a 50 px margin. The logo width is scaled by the form width over 720. If the
             // available width is zero or less, the loop keeps shrinking the font until the Font
             // constructor throws on a non-positive size.
-            while ((float)labelHeader.Width > (float)Width - (float)Common.logowidth * num - 50f)
+            while (labelHeader.Width > Width - Common.logowidth * scale - 50f)
             {
                 labelHeader.Font = new Font(labelHeader.Font.FontFamily, labelHeader.Font.Size - 1f);
             }
-            buttonClose.Location = new Point(base.Size.Width - buttonClose.Width - 40, base.Size.Height - buttonClose.Height - Common.hspacebtnbottom);
+            buttonClose.Location = new Point(Size.Width - buttonClose.Width - 40, Size.Height - buttonClose.Height - Common.hspacebtnbottom);
         }
         
         protected override void Dispose(bool disposing)
@@ -256,36 +256,36 @@ namespace CyleRex
         
         private void InitializeComponent()
         {
-            ComponentResourceManager componentResourceManager = new ComponentResourceManager(typeof(FormCongratulation));
+            ComponentResourceManager resources = new ComponentResourceManager(typeof(FormCongratulation));
             labelHeader = new Label();
             labelDevFWver = new Label();
             label1 = new Label();
             labelCongratulation = new Label();
             buttonClose = new MyButton();
             SuspendLayout();
-            componentResourceManager.ApplyResources(labelHeader, "labelHeader");
+            resources.ApplyResources(labelHeader, "labelHeader");
             labelHeader.BackColor = Color.Transparent;
             labelHeader.ForeColor = Color.FromArgb(68, 214, 44);
             labelHeader.Name = "labelHeader";
             labelHeader.MouseDown += labelDevFWver_MouseDown;
             labelHeader.MouseMove += labelDevFWver_MouseMove;
-            componentResourceManager.ApplyResources(labelDevFWver, "labelDevFWver");
+            resources.ApplyResources(labelDevFWver, "labelDevFWver");
             labelDevFWver.BackColor = Color.Transparent;
             labelDevFWver.Name = "labelDevFWver";
             labelDevFWver.MouseDown += labelDevFWver_MouseDown;
             labelDevFWver.MouseMove += labelDevFWver_MouseMove;
             label1.BackColor = Color.Transparent;
-            componentResourceManager.ApplyResources(label1, "label1");
+            resources.ApplyResources(label1, "label1");
             label1.Name = "label1";
             label1.MouseDown += labelDevFWver_MouseDown;
             label1.MouseMove += labelDevFWver_MouseMove;
             labelCongratulation.BackColor = Color.Transparent;
-            componentResourceManager.ApplyResources(labelCongratulation, "labelCongratulation");
+            resources.ApplyResources(labelCongratulation, "labelCongratulation");
             labelCongratulation.Name = "labelCongratulation";
             labelCongratulation.MouseDown += labelDevFWver_MouseDown;
             labelCongratulation.MouseMove += labelDevFWver_MouseMove;
             buttonClose.BackColor = Color.Transparent;
-            componentResourceManager.ApplyResources(buttonClose, "buttonClose");
+            resources.ApplyResources(buttonClose, "buttonClose");
             buttonClose.Cursor = Cursors.Default;
             buttonClose.EnabledSet = true;
             buttonClose.FlatAppearance.BorderSize = 0;
@@ -298,7 +298,7 @@ namespace CyleRex
             buttonClose.MouseEnter += buttonClose_MouseEnter;
             buttonClose.MouseLeave += buttonClose_MouseLeave;
             buttonClose.MouseMove += labelDevFWver_MouseMove;
-            componentResourceManager.ApplyResources(this, "$this");
+            resources.ApplyResources(this, "$this");
             AutoScaleMode = AutoScaleMode.Dpi;
             AutoValidate = AutoValidate.Disable;
             BackgroundImage = Resources.Kraken_V4_X_Guide;
