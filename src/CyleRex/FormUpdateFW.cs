@@ -267,8 +267,7 @@ namespace CyleRex
 
             e.Result = 0; //False
 
-            IntPtr mydevice = new IntPtr();
-            mydevice = device.OpenAudio(Common.updateInfo.VID, Common.updateInfo.PID);
+            IntPtr mydevice = device.OpenAudio(Common.updateInfo.VID, Common.updateInfo.PID);
             if ((mydevice == IntPtr.Zero) && Common.deviceconnected)
                 return;
             if (Common.deviceconnected)
@@ -438,8 +437,7 @@ namespace CyleRex
         private bool STM32CmdSend(byte rptid, byte controlid, byte datalen, byte[] data, byte[] retdata)
         {
             bool ret = false;
-            IntPtr hwStmDevice = new System.IntPtr();
-            hwStmDevice = HIDClass.OpenDevice(Common.updateInfo.VID, Common.updateInfo.PID, Common.updateInfo.OutputRptLen, Common.updateInfo.InputRptLen);
+            IntPtr hwStmDevice = HIDClass.OpenDevice(Common.updateInfo.VID, Common.updateInfo.PID, Common.updateInfo.OutputRptLen, Common.updateInfo.InputRptLen);
             if (hwStmDevice != IntPtr.Zero)
             {
                 byte[] outreport = new byte[37];
@@ -451,7 +449,7 @@ namespace CyleRex
                 {
                     // Payload starts at byte 2. It must fit in bytes 2..35 because byte 36 holds
                     // the checksum, so datalen is at most 34.
-                    Array.Copy(data, 0, outreport, 2, (int)datalen);
+                    Array.Copy(data, 0, outreport, 2, datalen);
                 }
                 // The checksum has to be computed after the payload is copied in, because it
                 // covers bytes 1..35.
@@ -747,11 +745,10 @@ namespace CyleRex
                     System.IO.FileStream fs = new System.IO.FileStream(AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "CXFW.ptc", FileMode.Create);
                     System.IO.StreamWriter wfile = new System.IO.StreamWriter(fs);
                     System.Resources.ResourceSet resourceset = new System.Resources.ResourceSet(Common.resfile);
-                    long i = 0;
                     string curline;
 
-                    i = Convert.ToInt64(resourceset.GetObject("CXFWLineNum"));
-                    for (long j = 0; j < i; j++)
+                    long linenum = Convert.ToInt64(resourceset.GetObject("CXFWLineNum"));
+                    for (long j = 0; j < linenum; j++)
                     {
                         curline = resourceset.GetObject("CXFWLine" + j.ToString()).ToString().Trim();
                         wfile.Write(curline);
@@ -765,11 +762,10 @@ namespace CyleRex
                     System.IO.FileStream fs = new System.IO.FileStream(AppDomain.CurrentDomain.SetupInformation.ApplicationBase + filename, FileMode.Create);
                     System.IO.StreamWriter wfile = new System.IO.StreamWriter(fs);
                     System.Resources.ResourceSet resourceset = new System.Resources.ResourceSet(Common.resfile);
-                    long i = 0;
                     string curline;
 
-                    i = Convert.ToInt64(resourceset.GetObject("CXOldFWLineNum"));
-                    for (long j = 0; j < i; j++)
+                    long linenum = Convert.ToInt64(resourceset.GetObject("CXOldFWLineNum"));
+                    for (long j = 0; j < linenum; j++)
                     {
                         curline = resourceset.GetObject("CXOldFWLine" + j.ToString()).ToString().Trim();
                         wfile.Write(curline);
@@ -784,22 +780,18 @@ namespace CyleRex
                     System.IO.FileStream fs = new System.IO.FileStream(AppDomain.CurrentDomain.SetupInformation.ApplicationBase + filename, FileMode.Create);
                     System.IO.BinaryWriter wfile = new System.IO.BinaryWriter(fs);
                     System.Resources.ResourceSet resourceset = new System.Resources.ResourceSet(Common.resfile);
-                    long filesize = 0;
-                    byte[] curstr;
-                    filesize = Convert.ToInt64(resourceset.GetObject("CXFileSize"));
+                    byte[] cursector;
+                    long filesize = Convert.ToInt64(resourceset.GetObject("CXFileSize"));
                     long cursize = 0;
                     int i = 0;
-                    int seccount = 0;
-                     
+
                     // Sectors are appended until the written length reaches CXFileSize. If the
                     // last sector is larger than needed, the file ends up bigger than that size.
                     while (cursize < filesize)
                     {
-                        curstr = (byte[])resourceset.GetObject("CXFWSector" + i++.ToString());
-                        cursize = cursize + curstr.Length;
-                        wfile.Write(curstr);
-                        seccount++;
-                        
+                        cursector = (byte[])resourceset.GetObject("CXFWSector" + i++.ToString());
+                        cursize = cursize + cursector.Length;
+                        wfile.Write(cursector);
                     }
                     wfile.Close();
                     fs.Close();
@@ -811,7 +803,7 @@ namespace CyleRex
                 if (Common.updateInfo.is_old_chipset_detect == true)
                 {
                     IntPtr control = device.OpenDev(Convert.ToUInt32(Common.updateInfo.VID, 16), Convert.ToUInt32(Common.updateInfo.PID, 16), 2, 0, 0x00, 37);
-                    result = (control == IntPtr.Zero) ? false : true;
+                    result = control != IntPtr.Zero;
                     if (!result)
                     {
                         return;
@@ -1094,7 +1086,7 @@ namespace CyleRex
         {
             TopMost = false;
 
-            float scaleWidth = (float)(this.Width) / 730;
+            float scaleWidth = this.Width / 730f;
             // Shrinks the title font one point at a time until it clears the logo, scaled from a
             // design width of 730.
             while (labelHeader.Width > this.Width - (Common.logowidth) * scaleWidth - 50)
@@ -1328,8 +1320,7 @@ namespace CyleRex
         /// </summary>
         private void backgroundWorkerProgram_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
-            IntPtr hwStmDevice = new System.IntPtr();
-            hwStmDevice = HIDClass.OpenDevice(Common.updateInfo.VID, Common.updateInfo.PID, Common.updateInfo.OutputRptLen, Common.updateInfo.InputRptLen);
+            IntPtr hwStmDevice = HIDClass.OpenDevice(Common.updateInfo.VID, Common.updateInfo.PID, Common.updateInfo.OutputRptLen, Common.updateInfo.InputRptLen);
             if (hwStmDevice == IntPtr.Zero)
             {
                 e.Result = 0;   // fail
@@ -1361,7 +1352,7 @@ namespace CyleRex
                 
                 backgroundWorkerProgram.ReportProgress((int)percentage);
                 byte[] data;
-                data = file.ReadBytes((int)Common.PACKLEN);
+                data = file.ReadBytes(Common.PACKLEN);
                 int curcount = 0;
                 // Common.CalculateCheckSum is called on each chunk before sending. Its effect on
                 // Common.FWCRC is what EndFWU later sends to the device, so every chunk has to
@@ -1392,8 +1383,8 @@ namespace CyleRex
                     HIDClass.HidD_SetOutputReport(hwStmDevice, inreport, inreport.Length);
                     byte[] retdata = new byte[37];
                     device.Delay(Common.updateInfo.SendAndGetDelay);
-                    int testelay = 0;
-                    while (testelay < 100)
+                    int readcount = 0;
+                    while (readcount < 100)
                     {
                         if (!Common.deviceconnected)
                             break;
@@ -1401,7 +1392,7 @@ namespace CyleRex
                         retdata[0] = 0x61;
                         HIDClass.HidD_GetInputReport(hwStmDevice, retdata, retdata.Length);
 
-                        testelay++;
+                        readcount++;
                         if ((retdata[1] == 0x86) && (retdata[2] == 0x01) && (retdata[3] == checkid))
                             break;
                         else
@@ -1427,7 +1418,6 @@ namespace CyleRex
             HIDClass.CloseHandle(hwStmDevice);
             if (Convert.ToInt32(e.Result) == 1) // if ok
             {
-                e.Result = 1;
                 backgroundWorkerProgram.ReportProgress(100);
             }
 
@@ -1484,10 +1474,9 @@ namespace CyleRex
             e.Result = 0;
             
             byte [] data = new byte[35];
-            byte[] temp;
-            temp = BitConverter.GetBytes(Common.FWCRC);
-            data[0] = temp[1];
-            data[1] = temp[0];
+            byte[] crc = BitConverter.GetBytes(Common.FWCRC);
+            data[0] = crc[1];
+            data[1] = crc[0];
 
             byte[] inreport = new byte[37];
             if (STM32CmdSend(0x60, 0x87, 0x02, data, inreport))
