@@ -86,7 +86,7 @@ namespace MelriZa
 
             // The box starts green until the first mouse leave turns it gray. The three
             // assignments below also run Refresh, AdjustSize and the change event.
-            CheckBoxColor = Color.FromArgb(68, 214, 44);
+            CheckBoxColor = ixtelinGreen;
             Checked = false;
             Texts = "CheckBox";
         }
